@@ -201,19 +201,19 @@ namespace KNmRdncpBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] llArgs;
-            if (!(Data is DBNull))
-            {
-                llArgs = (object[])Data;
-            }
-            else
-            {
-                llArgs = new object[1];
-                llArgs[0] = "";
-            }
-
+            object[] llArgs = null;
             try
             {
+                if (!(Data is DBNull))
+                {
+                    llArgs = (object[])Data;
+                }
+                else
+                {
+                    llArgs = new object[1];
+                    llArgs[0] = "";
+                }
+
                 return com.AS_DataRequest(ProviderName, llArgs);
             }
             catch (FaultException ex)
@@ -406,19 +406,19 @@ namespace KNmRdncpBD
         public int Generic(object pDataIN, out object pDataOUT)
         {
             object[] llArgs;
-            // DBNull is sent as { "" } because the contract expects an array.
-            if (pDataIN is DBNull)
-            {
-                llArgs = new object[1];
-                llArgs[0] = "";
-            }
-            else
-            {
-                llArgs = (object[])pDataIN;
-            }
-
             try
             {
+                // DBNull is sent as { "" } because the contract expects an array.
+                if (pDataIN is DBNull)
+                {
+                    llArgs = new object[1];
+                    llArgs[0] = "";
+                }
+                else
+                {
+                    llArgs = (object[])pDataIN;
+                }
+
                 object[] llOut;
                 int vResult = com.Generic(llArgs, out llOut);
                 pDataOUT = llOut;
