@@ -4,26 +4,31 @@ using System.ServiceModel;
 using KNmRdncpBD;
 using Xunit;
 
-public class AppServerFixture : IDisposable
+/// <summary>
+/// Each test opens its own stand-in appserver, so that every host serves one connection at a time.
+/// </summary>
+public class KNmRdncpTests : IDisposable
 {
-    public const string Address = "127.0.0.1:8601";
-    public ServiceHost Host = AppServer.Program.Open("net.tcp://" + Address + "/KNmRdncpWCF");
+    const string Address = "127.0.0.1:8601";
+    ServiceHost host = Open();
+
+    static ServiceHost Open()
+    {
+        return AppServer.Program.Open("net.tcp://" + Address + "/KNmRdncpWCF");
+    }
 
     public void Dispose()
     {
-        Host.Abort();
+        host.Abort();
     }
-}
 
-public class KNmRdncpTests : IClassFixture<AppServerFixture>
-{
-    static KNmRdncp Connect(string address, string user)
+    static KNmRdncp Connect()
     {
         KNmRdncp server = new KNmRdncp();
-        server.Set_Appserver(address, "KNmRdncpWCF");
+        server.Set_Appserver(Address, "KNmRdncpWCF");
         object dataOut;
         string error;
-        Assert.Equal(0, server.ProgramLogin(new object[] { user }, out dataOut, out error));
+        Assert.Equal(0, server.ProgramLogin(new object[] { "maria" }, out dataOut, out error));
         return server;
     }
 
@@ -31,7 +36,7 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     public void ConnectsAndLogsIn()
     {
         KNmRdncp server = new KNmRdncp();
-        server.Set_Appserver(AppServerFixture.Address, "KNmRdncpWCF");
+        server.Set_Appserver(Address, "KNmRdncpWCF");
         object dataOut;
         string error;
         Assert.Equal(1, server.ProgramLogin(new object[] { "" }, out dataOut, out error));
@@ -44,7 +49,7 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     [Fact]
     public void KeepsAndReturnsProviderData()
     {
-        KNmRdncp server = Connect(AppServerFixture.Address, "maria");
+        KNmRdncp server = Connect();
         object owner = null, parameters = "x";
         int errors, records;
         Assert.Equal(DBNull.Value, server.AS_ApplyUpdates("empleados", new byte[] { 1, 2, 3 }, -1, out errors, ref owner));
@@ -59,7 +64,7 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     [Fact]
     public void ForwardsTheOtherProviderCalls()
     {
-        KNmRdncp server = Connect(AppServerFixture.Address, "maria");
+        KNmRdncp server = Connect();
         object owner = null, parameters = null;
         Assert.Equal("a,1", server.AS_DataRequest("cargos", new object[] { "a", 1 }));
         Assert.Equal("cargos", server.AS_GetParams("cargos", ref owner));
@@ -72,7 +77,7 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     [Fact]
     public void ForwardsTheGeneralOperations()
     {
-        KNmRdncp server = Connect(AppServerFixture.Address, "maria");
+        KNmRdncp server = Connect();
         object dataOut;
         string error;
         Assert.Equal(2, server.Generic(new object[] { "a", "b" }, out dataOut));
@@ -92,29 +97,25 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     [Fact]
     public void ReconnectsAndLogsInAgainAfterTheServerRestarts()
     {
-        const string address = "127.0.0.1:8602";
-        string url = "net.tcp://" + address + "/KNmRdncpWCF";
-        ServiceHost host = AppServer.Program.Open(url);
-        KNmRdncp server = Connect(address, "maria");
+        KNmRdncp server = Connect();
         object owner = null, parameters = "", dataOut;
         int errors, records;
         string error;
         server.AS_ApplyUpdates("reconexion", "datos", -1, out errors, ref owner);
         host.Close();
-        host = AppServer.Program.Open(url);
+        host = Open();
         Assert.Equal("datos", server.AS_GetRecords("reconexion", -1, out records, 0, "", ref parameters, ref owner));
         host.Close();
-        host = AppServer.Program.Open(url);
+        host = Open();
         Assert.Equal(0, server.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
         Assert.Equal(new object[] { "select 1" }, dataOut);
         server.Dispose();
-        host.Abort();
     }
 
     [Fact]
     public void DisposeClosesTheChannel()
     {
-        KNmRdncp server = Connect(AppServerFixture.Address, "maria");
+        KNmRdncp server = Connect();
         server.Dispose();
         Assert.Throws<COMException>(() => server.BuscarFechaServidor());
     }
@@ -124,7 +125,7 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     {
         Assert.Throws<COMException>(() => new KNmRdncp().BuscarFechaServidor());
         KNmRdncp server = new KNmRdncp();
-        server.Set_Appserver(AppServerFixture.Address, "KNmRdncpWCF");
+        server.Set_Appserver(Address, "KNmRdncpWCF");
         object owner = null, parameters = "";
         int records;
         COMException ex = Assert.Throws<COMException>(() => server.AS_GetRecords("empleados", -1, out records, 0, "", ref parameters, ref owner));
@@ -135,7 +136,7 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     [Fact]
     public void SendsDBNullAsAnEmptyStringAndWrapsPlainValues()
     {
-        KNmRdncp server = Connect(AppServerFixture.Address, "maria");
+        KNmRdncp server = Connect();
         object dataOut, owner = null, parameters = DBNull.Value;
         int records;
         Assert.Equal(1, server.Generic(DBNull.Value, out dataOut));
@@ -152,7 +153,7 @@ public class KNmRdncpTests : IClassFixture<AppServerFixture>
     [Fact]
     public void ReportsAWrongTypedArgumentAsCOMException()
     {
-        KNmRdncp server = Connect(AppServerFixture.Address, "maria");
+        KNmRdncp server = Connect();
         object dataOut;
         Assert.StartsWith("System.InvalidCastException", Assert.Throws<COMException>(() => server.AS_DataRequest("empleados", 12)).Message);
         Assert.StartsWith("System.InvalidCastException", Assert.Throws<COMException>(() => server.Generic(12, out dataOut)).Message);
