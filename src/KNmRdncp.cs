@@ -348,13 +348,18 @@ namespace KNmRdncpBD
         #region Implementación_Interfaz_IAppServerProxy
 
         /// <summary>
-        /// Builds a new channel each time it is called. The previous channel is replaced without
-        /// being closed.
+        /// Builds a new channel each time it is called. The previous channel is aborted, since it
+        /// may have failed and a failed channel throws on Close.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
 
             ServiceWrapper<ServiceReference.IKNmRdncpWCF> discovery = new ServiceWrapper<ServiceReference.IKNmRdncpWCF>(valueA, valueB);
 
