@@ -64,9 +64,8 @@ namespace KNmRdncpBD
             // Order matters here: a new channel is needed before the login, because the contract
             // requires a session and the failed channel cannot be reused.
             Set_Appserver(g_valueA, g_valueB);
-            // Replays the last login input. A result of 1 is treated as a failed login. A
-            // communication error inside the login returns 0, so the retry goes ahead on a channel
-            // that may still be failing.
+            // Replays the last login input. A result of 1 is a failed login, which a communication
+            // error or timeout inside the login also returns.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -368,8 +367,7 @@ namespace KNmRdncpBD
 
         /// <summary>
         /// Remembers the input so InicializaServer can log in again. Communication errors and
-        /// timeouts return 0 with the message and are not thrown, so the caller must check
-        /// p_txtError.
+        /// timeouts return 1, a failed login, with the message in p_txtError; they are not thrown.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -391,13 +389,13 @@ namespace KNmRdncpBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
