@@ -41,12 +41,12 @@ namespace KNmRdncpBD
         private string g_Txterror;
 
         // Variables para direcciones de appserver
-        private string g_valueA;
+        private string g_address;
         /// <summary>
         /// Stored so InicializaServer can rebuild the channel with the same two values given to
         /// Set_Appserver.
         /// </summary>
-        private string g_valueB;
+        private string g_serviceName;
 
         // Clase para controlar la conexion. 
         public KNmRdncp()
@@ -63,7 +63,7 @@ namespace KNmRdncpBD
         {
             // Order matters here: a new channel is needed before the login, because the contract
             // requires a session and the failed channel cannot be reused.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_address, g_serviceName);
             // Replays the last login input. A result of 1 is a failed login, which a communication
             // error or timeout inside the login also returns.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -352,8 +352,8 @@ namespace KNmRdncpBD
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_address = valueA;
+            g_serviceName = valueB;
 
             if (com != null)
             {
