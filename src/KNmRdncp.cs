@@ -360,9 +360,7 @@ namespace KNmRdncpBD
                 ((IClientChannel)com).Abort();
             }
 
-            ServiceWrapper<ServiceReference.IKNmRdncpWCF> discovery = new ServiceWrapper<ServiceReference.IKNmRdncpWCF>(valueA, valueB);
-
-            com = discovery.Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmRdncpWCF>(valueA, valueB).Channel;
         }
 
         /// <summary>
