@@ -523,8 +523,7 @@ namespace KNmRdncpBD
             try
             {
                 object[] llArgs = (object[])pDataIN;
-                int vResult = com.GenerarRMT(llArgs);
-                return vResult;
+                return com.GenerarRMT(llArgs);
             }
             catch (FaultException ex)
             {
