@@ -570,7 +570,7 @@ namespace KNmRdncpBD
 
         /// <summary>
         /// Reconnects and retries once, in the same way as AS_ApplyUpdates. pDataIN is cast again
-        /// inside each handler; the cast in the try block may already have thrown.
+        /// inside each handler, since the compiler does not take llArgs as assigned in a catch block.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
